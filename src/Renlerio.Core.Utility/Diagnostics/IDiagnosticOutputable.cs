@@ -1,0 +1,8 @@
+namespace Renlerio.Core.Utility.Diagnostics
+{
+  public interface IDiagnosticOutputable
+  {
+    string ToDebugString(string linePrefix = "");
+  }
+
+}
