@@ -41,7 +41,7 @@ namespace Renlerio.Core.Utility
         //------------------------------------------------------------------
         // String Comparison
         //------------------------------------------------------------------
-        public static bool AreEqual(string s1, string s2)
+        public static bool AreEqual(this string s1, string s2)
         {
             return string.Compare(s1, s2, StringComparison.InvariantCultureIgnoreCase) == 0;
         }
