@@ -245,7 +245,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public bool IsAnySet(Bit bits) {
-            return (Value & (long)bits) > 0L;
+            return (Value & (long)bits) != 0L;
         }
 
         public bool IsAnySet(byte bits) {
@@ -253,7 +253,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public bool IsAnySet(short bits) {
-            return (Value & bits) > 0L;
+            return (Value & bits) != 0L;
         }
 
         public bool IsAnySet(ushort bits) {
@@ -261,7 +261,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public bool IsAnySet(int bits) {
-            return (Value & bits) > 0L;
+            return (Value & bits) != 0L;
         }
 
         public bool IsAnySet(uint bits) {
@@ -269,7 +269,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public bool IsAnySet(long bits) {
-            return (Value & bits) > 0L;
+            return (Value & bits) != 0L;
         }
 
         public bool IsOneSet(Bit bits, out Bit result) {

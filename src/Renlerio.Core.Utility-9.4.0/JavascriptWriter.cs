@@ -344,12 +344,12 @@ namespace Renlerio.Core.Utility {
             for (int outerLoop = 0; outerLoop <= max; outerLoop++) {
                 this._sb.Append("[");
 
-                for (int inner = 0; inner < values.Rank - 1; inner++) {
+                for (int inner = 0; inner < values.GetLength(1) - 1; inner++) {
                     this.WriteQuotedText(values[outerLoop, inner]);
                     this.Write(", ");
                 }
 
-                this.WriteQuotedText(values[outerLoop, values.Rank - 1]);
+                this.WriteQuotedText(values[outerLoop, values.GetLength(1) - 1]);
                 this._sb.Append("]");
 
                 if (outerLoop < max) {

@@ -255,7 +255,7 @@ $
                     }
                 }
             }
-            while (!tooBig);
+            while (!tooBig && !terminate);
 
             var lastValue = new FractionValue(H[i - 1], K[i - 1], reduce);
             return lastValue;

@@ -419,7 +419,7 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsAnySet([Pure] this ref int value, BitField.Bit bits)
 		{
-			return (value & (int)bits) > 0;
+			return (value & (int)bits) != 0;
 		}
 
 		public static bool IsAnySet([Pure] this ref int value, byte bits)
@@ -439,12 +439,12 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsAnySet([Pure] this ref int value, int bits)
 		{
-			return (value & bits) > 0;
+			return (value & bits) != 0;
 		}
 
 		public static bool IsAnySet([Pure] this ref long value, BitField.Bit bits)
 		{
-			return (value & (long)bits) > 0;
+			return (value & (long)bits) != 0;
 		}
 
 		public static bool IsAnySet([Pure] this ref long value, byte bits)
@@ -474,7 +474,7 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsAnySet([Pure] this ref long value, long bits)
 		{
-			return (value & bits) > 0;
+			return (value & bits) != 0;
 		}
 
 		public static bool IsAnySet([Pure] this ref uint value, BitField.Bit bits)

@@ -41,7 +41,7 @@ namespace Renlerio.Core.Utility.Collections
 
             var value = _dict[key];
             _dict.Remove(key);
-            _keys.Remove(key);
+            _keys.RemoveAt(_keys.FindIndex(k => k.IsEqualTo(key)));
             _values.Remove(value);
             return true;
         }

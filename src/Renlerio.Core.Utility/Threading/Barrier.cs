@@ -76,7 +76,7 @@ namespace Renlerio.Core.Utility.Threading
             readonly ExecuteParallelCallback[] _callbacks;
             [ThreadStatic]
             static int _threadIndex;
-            static int _threadIndexCounter = -1;
+            int _threadIndexCounter = -1;
 
             public TaskWorker(CountdownLatch latch, Barrier barrier, ExecuteParallelCallback[] callbacks)
             {
