@@ -28,6 +28,7 @@ namespace Renlerio.Core.Utility.Tests
             CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
             try
             {
+                // ICU may put a narrow no-break space before "PM".
                 Assert.Equal("(DateTime:en-US) 3/5/2024 2:07:09 PM [Utc]", Diag.DateTimeInfo(new DateTime(2024, 3, 5, 14, 7, 9, DateTimeKind.Utc)).Replace('\u202F', ' '));
                 Assert.Equal("(int:en-US) 1234", Diag.NumberInfo(1234));
                 Assert.Equal("(int?:en-US) (null)", Diag.NumberInfo((int?)null));
