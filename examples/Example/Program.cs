@@ -3,9 +3,9 @@ using Renlerio.Core.Utility;
 
 // Asks for a password at the terminal, as a caller of Renlerio.Core.Utility would.
 Console.Write("Password: ");
-var password = ConsoleExt.ReadSecureString();
+var password = ConsoleExt.ReadSecureString().ConvertToUnsecureString();
 
-Console.WriteLine("You typed: " + password.ConvertToUnsecureString());
+Console.WriteLine("You typed: " + password);
 
-var connectionString = "Server=localhost;User Id=app;Password=" + password.ConvertToUnsecureString() + ";";
+var connectionString = "Server=localhost;User Id=app;Password=" + password + ";";
 Console.WriteLine("Connection string: " + StringExt.MaskKeyValueString(connectionString, new[] { "Password" }));
