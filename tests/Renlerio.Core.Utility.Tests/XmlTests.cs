@@ -180,6 +180,7 @@ namespace Renlerio.Core.Utility.Tests
 
             Assert.Equal("5", elem.Attr<int>("id").Value);
             Assert.Equal("0", elem.Attr<int>("missing").Value);
+            Assert.Equal("", elem.Attr<string>("missing").Value);
             Assert.Equal("x", elem.Attr("missing", "x").Value);
             Assert.Null(elem.Attribute("missing"));
             Assert.Equal("5", elem.AttrWithCreate("id"));

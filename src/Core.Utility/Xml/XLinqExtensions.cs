@@ -22,7 +22,7 @@ namespace Renlerio.Core.Utility.Xml
 
             if (attr == null)
             {
-                attr = new XAttribute(attributeName, default(T));
+                attr = new XAttribute(attributeName, (object)default(T) ?? string.Empty);
             }
 
             return attr;
