@@ -225,7 +225,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public long Toggle(short bits) {
-            return Value = Value ^ bits;
+            return Value = Value ^ (ushort)bits;
         }
 
         public long Toggle(ushort bits) {
@@ -233,7 +233,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public long Toggle(int bits) {
-            return Value = Value ^ bits;
+            return Value = Value ^ (uint)bits;
         }
 
         public long Toggle(uint bits) {
@@ -253,7 +253,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public bool IsAnySet(short bits) {
-            return (Value & bits) != 0L;
+            return (Value & (ushort)bits) != 0L;
         }
 
         public bool IsAnySet(ushort bits) {
@@ -261,7 +261,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public bool IsAnySet(int bits) {
-            return (Value & bits) != 0L;
+            return (Value & (uint)bits) != 0L;
         }
 
         public bool IsAnySet(uint bits) {
@@ -317,7 +317,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public bool IsSet(short bits) {
-            return (Value & bits) == bits;
+            return (Value & (ushort)bits) == (ushort)bits;
         }
 
         public bool IsSet(ushort bits) {
@@ -325,7 +325,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public bool IsSet(int bits) {
-            return (Value & bits) == bits;
+            return (Value & (uint)bits) == (uint)bits;
         }
 
         public bool IsSet(uint bits) {

@@ -161,7 +161,7 @@ namespace Renlerio.Core.Utility
 
 		public static int SetOff([Pure] this ref int value, short bits)
 		{
-			return value &= ~bits;
+			return value &= ~(ushort)bits;
 		}
 
 		public static int SetOff([Pure] this ref int value, ushort bits)
@@ -186,7 +186,7 @@ namespace Renlerio.Core.Utility
 
 		public static long SetOff([Pure] this ref long value, short bits)
 		{
-			return value &= ~bits;
+			return value &= ~(ushort)bits;
 		}
 
 		public static long SetOff([Pure] this ref long value, ushort bits)
@@ -196,12 +196,12 @@ namespace Renlerio.Core.Utility
 
 		public static long SetOff([Pure] this ref long value, int bits)
 		{
-			return value &= ~bits;
+			return value &= ~(long)(uint)bits;
 		}
 
 		public static long SetOff([Pure] this ref long value, uint bits)
 		{
-			return value &= ~bits;
+			return value &= ~(long)bits;
 		}
 
 		public static long SetOff([Pure] this ref long value, long bits)
@@ -221,7 +221,7 @@ namespace Renlerio.Core.Utility
 
 		public static uint SetOff([Pure] this ref uint value, short bits)
 		{
-			return value &= (uint)~bits;
+			return value &= (uint)~(ushort)bits;
 		}
 
 		public static uint SetOff([Pure] this ref uint value, ushort bits)
@@ -251,7 +251,7 @@ namespace Renlerio.Core.Utility
 
 		public static ulong SetOff([Pure] this ref ulong value, short bits)
 		{
-			return value &= ~(ulong)bits;
+			return value &= ~(ulong)(ushort)bits;
 		}
 
 		public static ulong SetOff([Pure] this ref ulong value, ushort bits)
@@ -261,12 +261,12 @@ namespace Renlerio.Core.Utility
 
 		public static ulong SetOff([Pure] this ref ulong value, int bits)
 		{
-			return value &= ~(ulong)bits;
+			return value &= ~(ulong)(uint)bits;
 		}
 
 		public static ulong SetOff([Pure] this ref ulong value, uint bits)
 		{
-			return value &= ~bits;
+			return value &= ~(ulong)bits;
 		}
 
 		public static ulong SetOff([Pure] this ref ulong value, long bits)
@@ -295,7 +295,7 @@ namespace Renlerio.Core.Utility
 
 		public static int Toggle([Pure] this ref int value, short bits)
 		{
-			return value ^= bits;
+			return value ^= (ushort)bits;
 		}
 
 		public static int Toggle([Pure] this ref int value, ushort bits)
@@ -355,7 +355,7 @@ namespace Renlerio.Core.Utility
 
 		public static uint Toggle([Pure] this ref uint value, short bits)
 		{
-			return value ^= (uint)bits;
+			return value ^= (ushort)bits;
 		}
 
 		public static uint Toggle([Pure] this ref uint value, ushort bits)
@@ -640,13 +640,13 @@ namespace Renlerio.Core.Utility
 			return result != 0;
 		}
 
-		public static bool IsOneSet([Pure] ref long value, uint bits, out uint result)
+		public static bool IsOneSet([Pure] this ref long value, uint bits, out uint result)
 		{
 			result = (uint)ScanForOnlySetBit((ulong)value, bits, 32);
 			return result != 0;
 		}
 
-		public static bool IsOneSet([Pure] ref long value, long bits, out long result)
+		public static bool IsOneSet([Pure] this ref long value, long bits, out long result)
 		{
 			result = (long)ScanForOnlySetBit((ulong)value, (ulong)bits);
 			return result != 0;
@@ -682,7 +682,7 @@ namespace Renlerio.Core.Utility
 			return result != 0;
 		}
 
-		public static bool IsOneSet([Pure] ref uint value, uint bits, out uint result)
+		public static bool IsOneSet([Pure] this ref uint value, uint bits, out uint result)
 		{
 			result = (uint)ScanForOnlySetBit(value, bits, 32);
 			return result != 0;
@@ -753,7 +753,7 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsSet([Pure] this ref int value, short bits)
 		{
-			return (value & bits) == bits;
+			return (value & (ushort)bits) == (ushort)bits;
 		}
 
 		public static bool IsSet([Pure] this ref int value, ushort bits)
@@ -779,7 +779,7 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsSet([Pure] this ref long value, short bits)
 		{
-			return (value & bits) == bits;
+			return (value & (ushort)bits) == (ushort)bits;
 		}
 
 		public static bool IsSet([Pure] this ref long value, ushort bits)
@@ -789,7 +789,7 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsSet([Pure] this ref long value, int bits)
 		{
-			return (value & bits) == bits;
+			return (value & (uint)bits) == (uint)bits;
 		}
 
 		public static bool IsSet([Pure] this ref long value, uint bits)

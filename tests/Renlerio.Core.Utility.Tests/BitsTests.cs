@@ -66,6 +66,15 @@ namespace Renlerio.Core.Utility.Tests
         }
 
         [Fact]
+        public void J11_BitFieldKeepsSignedMasksToTheirOwnWidth()
+        {
+            var bits = new BitField(0L);
+            bits[int.MinValue] = true;
+            Assert.True(bits[int.MinValue]);
+            Assert.Equal(0x80000000L, bits.Value);
+        }
+
+        [Fact]
         public void J12_BitOpExtensionsOnEachIntegerType()
         {
             int i = 0;
@@ -93,6 +102,27 @@ namespace Renlerio.Core.Utility.Tests
             Assert.True(ul.IsAnySet(BitField.Bit.F63));
             Assert.True(ul.IsOneSet(ulong.MaxValue, out ulong oneUlong));
             Assert.Equal(1UL << 63, oneUlong);
+        }
+
+        [Fact]
+        public void J12_BitOpKeepsSignedMasksToTheirOwnWidth()
+        {
+            long l = -1;
+            Assert.Equal(-2L, l.SetOff(1u));
+
+            ulong ul = ulong.MaxValue;
+            Assert.Equal(ulong.MaxValue - 1, ul.SetOff(1u));
+            Assert.Equal(ulong.MaxValue - 1 - 0x80000000UL, ul.SetOff(int.MinValue));
+            Assert.Equal(ulong.MaxValue - 1 - 0x80000000UL - 0x8000UL, ul.SetOff(short.MinValue));
+
+            int i = -1;
+            Assert.Equal(~0x8000, i.SetOff(short.MinValue));
+            i = 0;
+            Assert.Equal(0x8000, i.Toggle(short.MinValue));
+            Assert.True(i.IsSet(short.MinValue));
+
+            uint u = 0;
+            Assert.Equal(0x8000u, u.Toggle(short.MinValue));
         }
 
         [Fact]
