@@ -31,7 +31,7 @@ namespace Renlerio.Core.Utility {
 
         private static IEnumerable<Enum> getEnumValues(Type enumType, IList<object> values) {
             foreach (object value in values) {
-                yield return (Enum)Convert.ChangeType(value, enumType);
+                yield return (Enum)Enum.ToObject(enumType, value);
             }
         }
 

@@ -5,7 +5,7 @@ using Renlerio.Core.Utility;
 Console.Write("Password: ");
 var password = ConsoleExt.ReadSecureString().ConvertToUnsecureString();
 
-Console.WriteLine("You typed: " + password);
+Console.WriteLine("You typed " + password.Length + " characters.");
 
 var connectionString = "Server=localhost;User Id=app;Password=" + password + ";";
 Console.WriteLine("Connection string: " + StringExt.MaskKeyValueString(connectionString, new[] { "Password" }));

@@ -187,7 +187,7 @@ namespace Renlerio.Core.Utility {
                     this._sb.Append("\"");
                 }
 
-                this._sb.Append(value);
+                this._sb.Append(quoteValue ? EscapeString(value) : value);
 
                 if (quoteValue) {
                     this._sb.Append("\"");
@@ -349,7 +349,9 @@ namespace Renlerio.Core.Utility {
                     this.Write(", ");
                 }
 
-                this.WriteQuotedText(values[outerLoop, values.GetLength(1) - 1]);
+                if (values.GetLength(1) > 0) {
+                    this.WriteQuotedText(values[outerLoop, values.GetLength(1) - 1]);
+                }
                 this._sb.Append("]");
 
                 if (outerLoop < max) {

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -23,8 +24,7 @@ namespace Renlerio.Core.Utility
 
         public override string ToString()
         {
-            _sb.Append('}');
-            return _sb.ToString();
+            return _sb.ToString() + "}";
         }
 
         public override Encoding Encoding => System.Text.Encoding.UTF32;
@@ -66,7 +66,7 @@ namespace Renlerio.Core.Utility
         public void WriteProperty(string propertyName, double value)
         {
             writePropName(propertyName);
-            _sb.Append(value);
+            _sb.Append(double.IsFinite(value) ? value.ToString(CultureInfo.InvariantCulture) : "null");
             _hasProp = true;
         }
 
@@ -80,7 +80,7 @@ namespace Renlerio.Core.Utility
             else
             {
                 _sb.Append("\"");
-                _sb.Append(value);
+                _sb.Append(EscapeString(value.ToString()));
                 _sb.Append("\"");
             }
             _hasProp = true;
@@ -103,7 +103,7 @@ namespace Renlerio.Core.Utility
         }
 
         /// <summary>
-        /// Return a string with newlines, carriage returns, tabs, and quotes escaped with backslashes.
+        /// Return a string with newlines, carriage returns, tabs, quotes and other control characters escaped with backslashes.
         /// </summary>
         public static string? EscapeString(string value)
         {
@@ -131,7 +131,8 @@ namespace Renlerio.Core.Utility
                         b.Append("\\\"");
                         break;
                     default:
-                        b.Append(c);
+                        if (c < ' ') b.Append("\\u").Append(((int)c).ToString("x4"));
+                        else b.Append(c);
                         break;
                 }
             }

@@ -51,7 +51,11 @@ namespace Renlerio.Core.Utility
             double result = 0;
             int inputLength = input.Length;
             for (int index = inputLength; index > 0; index--)
-                result += Base36Chars.IndexOf(input[index - 1]) * Math.Pow(36, inputLength - index);
+            {
+                int digit = Base36Chars.IndexOf(char.ToUpperInvariant(input[index - 1]));
+                if (digit < 0) throw new FormatException("Not a Base36 digit: " + input[index - 1]);
+                result += digit * Math.Pow(36, inputLength - index);
+            }
 
             return (int)result;
         }

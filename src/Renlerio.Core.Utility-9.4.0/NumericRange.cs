@@ -50,7 +50,7 @@ namespace Renlerio.Core.Utility
         {
             if (_min.Value.HasValue && _max.Value.HasValue)
             {
-                return _min.Value.Value.CompareTo(_max.Value.Value) == -1 ? _min : _max;
+                return _min.Value.Value.CompareTo(_max.Value.Value) < 0 ? _min : _max;
             }
 
             return _min;
@@ -60,7 +60,7 @@ namespace Renlerio.Core.Utility
         {
             if (_min.Value.HasValue && _max.Value.HasValue)
             {
-                return _min.Value.Value.CompareTo(_max.Value.Value) == -1 ? _max : _min;
+                return _min.Value.Value.CompareTo(_max.Value.Value) < 0 ? _max : _min;
             }
 
             return _max;

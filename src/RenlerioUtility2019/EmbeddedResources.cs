@@ -63,8 +63,8 @@ namespace Renlerio.Core.Utility
         /// </summary>
         public static string GetString(string fullResourceName, Assembly assembly)
         {
-            Stream stream = getResourceStream(assembly, fullResourceName);
-            StreamReader reader = new StreamReader(stream);
+            using Stream stream = getResourceStream(assembly, fullResourceName);
+            using StreamReader reader = new StreamReader(stream);
             return reader.ReadToEnd();
         }
 

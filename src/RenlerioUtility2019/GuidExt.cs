@@ -15,7 +15,7 @@ namespace Renlerio.Core.Utility
 
         private static Regex StringWithGuid
         {
-            get => _stringWithGuid ?? (_stringWithGuid = new Regex(@"^.*[\({]*(?'guid'[0-9a-f]{8}-([0-9a-f]{4}-){3}[0-9a-f]{12})[\)}]*.*$"));
+            get => _stringWithGuid ?? (_stringWithGuid = new Regex(@"^.*[\({]*(?'guid'[0-9a-f]{8}-([0-9a-f]{4}-){3}[0-9a-f]{12})[\)}]*.*$", RegexOptions.IgnoreCase));
         }
         #endregion
 

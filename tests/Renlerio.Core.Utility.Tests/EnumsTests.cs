@@ -30,6 +30,7 @@ namespace Renlerio.Core.Utility.Tests
             Assert.Equal(new[] { 1, 2, 2, 3 }, all.Select(v => v.Order));
 
             Assert.Equal(new[] { "Red colour", "Green" }, BindableEnumHelper.GetEnumValues(typeof(Colour), new List<object> { Colour.Green, Colour.Red }).Select(v => v.Text));
+            Assert.Equal(new[] { "Red colour", "Green" }, BindableEnumHelper.GetEnumValues(typeof(Colour), new List<object> { 3, 1 }).Select(v => v.Text));
 
             Assert.Equal("Amber", BindableEnumHelper.GetEnumDisplayString(Colour.Yellow));
             Assert.Equal("Green", BindableEnumHelper.GetEnumDisplayString(Colour.Green));

@@ -111,6 +111,8 @@ namespace Renlerio.Core.Utility.Tests
             Assert.Equal(5, range.Constrain(5));
             Assert.Equal("1:10", range.ToString());
             Assert.Equal("1:10", NumericRange<int>.Parse("10:1").ToString());
+            var shorts = new NumericRange<short>((short)1, (short)5);
+            Assert.Equal(((short)1, (short)5), (shorts.Min, shorts.Max));
 
             var open = NumericRange<int>.Parse("*:5");
             Assert.Null(open.Min);

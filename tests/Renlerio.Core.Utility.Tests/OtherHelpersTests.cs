@@ -56,6 +56,7 @@ namespace Renlerio.Core.Utility.Tests
             Assert.True(Guid.Empty.IsEmpty());
             Assert.False(guid.IsEmpty());
             Assert.Equal(guid, $"id=({text}) done".ExtractGuid());
+            Assert.Equal(guid, $"id={{{text.ToUpperInvariant()}}}".ExtractGuid());
             Assert.Null("no guid here".ExtractGuid());
         }
 

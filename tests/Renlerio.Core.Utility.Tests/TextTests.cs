@@ -81,6 +81,9 @@ namespace Renlerio.Core.Utility.Tests
 
             var nested = "x(a(b)c)y".SplitGroups('(', ')');
             Assert.Equal(new[] { ("b", 1), ("a(b)c", 0) }, nested.Select(m => (m.Text, m.Depth)));
+            var nestedAll = "x(a(b)c)y".SplitGroups('(', ')', StringExt.StringSplitGroupOptions.IncludeNonMatches);
+            Assert.Equal(new[] { ("x", false), ("a", false), ("b", true), ("a(b)c", true), ("y", false) }, nestedAll.Select(m => (m.Text, m.IsMatch)));
+            Assert.Equal(new[] { "c" }, "a)b(c)".SplitGroups('(', ')').Select(m => m.Text));
 
             var quoted = "say 'hi' and 'bye'".SplitGroups('\'', '\'');
             Assert.Equal(new[] { "hi", "bye" }, quoted.Select(m => m.Text));
@@ -155,10 +158,18 @@ namespace Renlerio.Core.Utility.Tests
                 var typing = waitForScreen(session, "Password: ******");
                 Assert.DoesNotContain("sec", typing);
                 Assert.DoesNotContain("*******", typing);
+                var cursor = "";
+                for (var tries = 0; tries < 50 && cursor != "15"; tries++)
+                {
+                    Thread.Sleep(100);
+                    cursor = tmux("display-message", "-p", "-t", session, "#{cursor_x}").Trim();
+                }
+                Assert.Equal("15", cursor); // after "Password: secrZ": Z went in before the last character
 
                 tmux("send-keys", "-t", session, "Enter");
                 var screen = waitForScreen(session, "Connection string:");
-                Assert.Contains("You typed: secrZe", screen);
+                Assert.Contains("You typed 6 characters.", screen);
+                Assert.DoesNotContain("secrZe", screen);
                 Assert.Contains("Connection string: Server=localhost;User Id=app;Password=******;", screen);
             }
             finally

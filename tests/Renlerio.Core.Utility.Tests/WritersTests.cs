@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using Xunit;
 
@@ -25,11 +26,11 @@ namespace Renlerio.Core.Utility.Tests
                 writer.WriteRawArrayDeclaration("nums", new[] { "1", "2" });
                 writer.WriteComplexArrayDeclaration("opts", new List<string[]> { new[] { "a" } });
                 writer.WriteVariableAssignment("x", "5", false);
-                writer.WriteVariableAssignment("s", "hi", true);
+                writer.WriteVariableAssignment("s", "h\"i", true);
                 writer.WriteVariableAssignment("n", null, true);
                 writer.WriteQuotedText(null);
             }
-            Assert.Equal("var nums=[1, 2];\r\nvar opts=[[\"a\"]];\r\nvar x=5;var s=\"hi\";var n=null;null", sb.ToString());
+            Assert.Equal("var nums=[1, 2];\r\nvar opts=[[\"a\"]];\r\nvar x=5;var s=\"h\\\"i\";var n=null;null", sb.ToString());
 
             Assert.Throws<ArgumentNullException>(() => JavascriptWriter.GetArrayDeclaration(null, new string[0]));
             Assert.Throws<ArgumentNullException>(() => JavascriptWriter.GetArrayDeclaration("v", null));
@@ -54,12 +55,27 @@ namespace Renlerio.Core.Utility.Tests
             writer.WriteProperty("count", 3);
             writer.WriteProperty("ratio", 0.5);
             writer.WriteProperty("grade", 'A');
+            writer.WriteProperty("infinite", double.PositiveInfinity);
             writer.WriteProperty("none", '\0');
             writer.WriteProperty("text", "say \"hi\"\n");
             writer.WriteProperty("missing", (string)null);
 
-            Assert.Equal("{\"ok\":true,\"count\":3,\"ratio\":0.5,\"grade\":\"A\",\"none\":null,\"text\":\"say \\\"hi\\\"\\n\",\"missing\":null}", writer.ToString());
+            Assert.Equal("{\"ok\":true,\"count\":3,\"ratio\":0.5,\"grade\":\"A\",\"infinite\":null,\"none\":null,\"text\":\"say \\\"hi\\\"\\n\",\"missing\":null}", writer.ToString());
+            Assert.Equal(writer.ToString(), writer.ToString());
             Assert.Throws<ArgumentException>(() => new JsonWriter().WriteProperty("", 1));
+
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var german = new JsonWriter();
+                german.WriteProperty("ratio", 0.5);
+                Assert.Equal("{\"ratio\":0.5}", german.ToString());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

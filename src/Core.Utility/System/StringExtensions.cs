@@ -582,8 +582,9 @@ namespace Renlerio.Core.Utility
                     }
 
                     tokenStack.Push(srcIdx);
+                    idx = srcIdx + 1;
                 }
-                else if (chr == suffix)
+                else if (chr == suffix && tokenStack.Count > 0)
                 {
                     int prefixIdx = tokenStack.Pop() + 1;
                     int currIdx = srcIdx;
