@@ -69,7 +69,15 @@ intptr_t FindFirstFile(const uint16_t *lpFileName, WIN32_FIND_DATA *lpFindFileDa
 {
     char *path = toUtf8(lpFileName), *folder = path;
     if (strncmp(folder, "\\\\?\\", 4) == 0)
+    {
         folder += 4;
+        /* After "\\?\" Windows takes the path as it stands: a relative one names no folder. */
+        if (folder[0] != '/')
+        {
+            free(path);
+            return INVALID_HANDLE_VALUE;
+        }
+    }
 
     size_t len = strlen(folder);
     if (len > 0 && folder[len - 1] == '*')

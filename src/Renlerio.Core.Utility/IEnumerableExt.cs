@@ -158,7 +158,7 @@ namespace Renlerio.Core.Utility
 
             public int GetHashCode(T obj)
             {
-                return _fnIdentity(obj).GetHashCode();
+                return _fnIdentity(obj)?.GetHashCode() ?? 0;
             }
         }
 

@@ -68,7 +68,7 @@ namespace Renlerio.Core.Utility
 
 			foreach (var item in _items.Keys)
 			{
-				if (len == 0)
+				if (sb == null)
 				{
 					sb = new StringBuilder(item);
 					len = item.Length;

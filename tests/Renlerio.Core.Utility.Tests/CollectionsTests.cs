@@ -91,6 +91,12 @@ namespace Renlerio.Core.Utility.Tests
 
             Assert.Empty(list.Keys);
             Assert.Equal(0, list.Count);
+
+            list.Add("a", 1);
+            list.Add("b", 2);
+            list.Add("c", 1);
+            Assert.True(list.Remove("c"));
+            Assert.Equal(new[] { 1, 2 }, list);
         }
 
         [Fact]
@@ -144,6 +150,10 @@ namespace Renlerio.Core.Utility.Tests
             table.Clear(KeyedTableClearBehavior.Data);
             Assert.False(table.TrySetValue(0, 0, 1));
             Assert.Equal(4, table.RowCount);
+            table.Clear(KeyedTableClearBehavior.Keys);
+            Assert.Equal((5, 0), (table.ColumnCount, table.RowCount));
+            table.Clear(KeyedTableClearBehavior.Columns);
+            Assert.Equal(0, table.ColumnCount);
             table.Clear(KeyedTableClearBehavior.All);
             Assert.Equal((0, 0), (table.ColumnCount, table.RowCount));
 

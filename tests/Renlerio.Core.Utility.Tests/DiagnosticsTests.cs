@@ -54,6 +54,7 @@ namespace Renlerio.Core.Utility.Tests
             Assert.Equal("(DayOfWeek:Int32) Monday:1", Diag.EnumInfo(DayOfWeek.Monday));
             Assert.Equal("(DayOfWeek:Int32) (undefined):42", Diag.EnumInfo((DayOfWeek)42));
             Assert.Equal("(Int32) 5", Diag.EnumInfo(5));
+            Assert.Equal("(DayOfWeek:Int32) Monday:1", Diag.EnumInfo<Enum>(DayOfWeek.Monday));
             Assert.Equal("(Nullable<Int32>) 3", Diag.NullableObjectInfo<int?>(3));
             Assert.Equal("(Nullable<Int32>) (null)", Diag.NullableObjectInfo<int?>(null));
             Assert.Equal("(String) s", Diag.NullableObjectInfo("s"));
@@ -62,7 +63,7 @@ namespace Renlerio.Core.Utility.Tests
             var nl = Environment.NewLine;
             var widgets = new List<Widget> { new Widget("w1") };
             Assert.Equal($"({typeof(Widget).FullName}) (collection of 1 items):{nl}-    0: (Widget) -widget w1{nl}", Diag.DiagListInfo(widgets, "-"));
-            Assert.Equal($"(System.Int32) (collection of 1 items):{nl}>    0: (Int32) (Int32) 7{nl}", Diag.ObjectListInfo(new List<int> { 7 }, ">"));
+            Assert.Equal($"(System.Int32) (collection of 1 items):{nl}>    0: (Int32) 7{nl}", Diag.ObjectListInfo(new List<int> { 7 }, ">"));
             Assert.Equal("(System.Int32) (null)", Diag.ObjectListInfo((ICollection<int>)null, ">"));
             Assert.Equal("(System.Int32) (collection of 0 items)", Diag.ObjectListInfo(new List<int>(), ">", n => ""));
             Assert.Equal($"(System.Int32) (array of 2 items):{nl}    0: (Int32) #1{nl}    1: (Int32) #2{nl}", Diag.ObjectListInfo(new[] { 1, 2 }, "", n => "#" + n));
@@ -79,6 +80,7 @@ namespace Renlerio.Core.Utility.Tests
             Assert.Equal($"(IList<string>) [1]:{nl}.       |-------(line contents)------- - - -{nl}.    0: a b{nl}", Diag.StringListInfo(new[] { "a b" }, ".", false));
             Assert.Equal("(IList<string>) (null)", Diag.StringListInfo(null));
             Assert.Equal("{ (A, (Object) 1), (B, \"x\") }", Diag.Props(new { A = 1, B = "x" }));
+            Assert.Equal("{ (Length, (Object) 2) }", Diag.Props("ab"));
         }
 
         [Fact]

@@ -66,6 +66,7 @@ namespace Renlerio.Core.Utility.Tests
             try
             {
                 Assert.True(DirectoryExt.IsEmpty(root));
+                Assert.True(DirectoryExt.IsEmpty(Path.GetRelativePath(Environment.CurrentDirectory, root)));
                 File.WriteAllText(Path.Combine(root, "file.txt"), "x");
                 Assert.False(DirectoryExt.IsEmpty(root));
                 Assert.False(DirectoryExt.IsEmpty(Path.Combine(root, "missing")));

@@ -46,6 +46,7 @@ namespace Renlerio.Core.Utility.Tests
             Assert.Equal(new[] { 1, 0, 2, 0, 3 }, new[] { 1, 2, 3 }.Intersperse<int, int>(() => 0));
             Assert.Equal(new[] { 0, 1, 4 }, IEnumerableExt.Generate(3, i => i * i));
             Assert.Equal(new[] { "a", "b" }, new[] { "a", "A", "b" }.Distinct(s => s.ToLowerInvariant()));
+            Assert.Equal(new[] { "a", "c" }, new[] { ("a", (string)null), ("b", null), ("c", "x") }.Distinct(p => p.Item2).Select(p => p.Item1));
             Assert.Equal("5:8:3:8", numbers.StringJoin());
             Assert.Equal("x, null", new[] { "x", null }.StringJoin(s => s ?? "null", ", "));
             Assert.Equal(new[] { new[] { 1, 2 }, new[] { 3, 4 }, new[] { 5 } }, IEnumerableExt.Chunk(new[] { 1, 2, 3, 4, 5 }, 2));

@@ -57,6 +57,21 @@ namespace Renlerio.Core.Utility.Tests
         }
 
         [Fact]
+        public void J44_ExecuteParallelReportsAFailingCallback()
+        {
+            var secondStep = new ConcurrentBag<int>();
+
+            var error = Assert.Throws<InvalidOperationException>(() => Barrier.ExecuteParallel(2, new ExecuteParallelCallback[]
+            {
+                i => { if (i == 1) throw new ArgumentException("bad input"); },
+                i => secondStep.Add(i),
+            }));
+
+            Assert.Equal("bad input", error.Message);
+            Assert.Equal(new[] { 0, 1 }, secondStep.OrderBy(i => i));
+        }
+
+        [Fact]
         public void J44_ExecuteParallelNumbersThreadsFromZeroInEveryRun()
         {
             for (var run = 0; run < 2; run++)
@@ -83,6 +98,7 @@ namespace Renlerio.Core.Utility.Tests
                 Assert.Equal("first failure", latch.FailureMessage);
 
                 latch.Reset();
+                Assert.Equal(3, latch.RemainingThreadCount);
                 Assert.True(latch.Successful);
                 Assert.Null(latch.FailureMessage);
             }

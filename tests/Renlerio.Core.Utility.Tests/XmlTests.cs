@@ -69,7 +69,7 @@ namespace Renlerio.Core.Utility.Tests
         public void J46_AttributeAndNodeValues()
         {
             var guid = Guid.NewGuid();
-            var xml = $"<a s='text' n='42' bad='x' g='{guid}' d='2024-01-02' c='yes' empty=''><v>3</v><f>1.5</f><b>true</b><g>{guid}</g><m>2.5</m></a>";
+            var xml = $"<a s='text' n='42' bad='x' g='{guid}' d='2024-01-02' c='yes' empty=''><v>3</v><f>1.5</f><b>true</b><g>{guid}</g><m>2.5</m><e/></a>";
             var node = load(xml).DocumentElement;
             Assert.Equal("text", node.GetAttributeValue("s", "def"));
             Assert.Equal("def", node.GetAttributeValue("missing", "def"));
@@ -83,6 +83,8 @@ namespace Renlerio.Core.Utility.Tests
             Assert.Equal(3, nav.GetNodeValue("/a/v", 0));
             Assert.Equal("3", nav.GetNodeValue("/a/v", "def"));
             Assert.Equal("def", nav.GetNodeValue("/a/missing", "def"));
+            Assert.Equal("def", nav.GetNodeValue("/a/e", "def"));
+            Assert.Equal(7, nav.GetNodeValue("/a/e", 7));
             Assert.Equal(1.5f, nav.GetNodeValue("/a/f", 0f));
             Assert.True(nav.GetNodeValue("/a/b", false));
             Assert.Equal(guid, nav.GetNodeValue("/a/g", Guid.Empty));
@@ -152,6 +154,10 @@ namespace Renlerio.Core.Utility.Tests
             var created = root.GetNode("c", "new");
             Assert.Equal("new", created.InnerText);
             Assert.Same(created, root.GetNode("c"));
+
+            var parents = load("<r><p><c>1</c></p><p/></r>").DocumentElement.ChildNodes;
+            Assert.Equal("new", parents[1].GetNode("c", "new").InnerText);
+            Assert.Equal("1", parents[0].GetNode("c").InnerText);
 
             var b = root.SelectSingleNode("b");
             root.AppendSimpleNode(b, NodePlacement.Before, "a", "1");

@@ -39,10 +39,10 @@ namespace Renlerio.Core.Utility.Collections
             if (!_dict.ContainsKey(key))
                 return false;
 
-            var value = _dict[key];
+            var index = _keys.FindIndex(k => k.IsEqualTo(key));
             _dict.Remove(key);
-            _keys.RemoveAt(_keys.FindIndex(k => k.IsEqualTo(key)));
-            _values.Remove(value);
+            _keys.RemoveAt(index);
+            _values.RemoveAt(index);
             return true;
         }
 

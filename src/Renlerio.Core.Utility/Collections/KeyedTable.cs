@@ -20,15 +20,15 @@ namespace Renlerio.Core.Utility.Collections
     /// <summary>
     /// Clears the row keys of the KeyedTable.
     /// </summary>
-    Keys = 3,
+    Keys = 2,
     /// <summary>
     /// Clears the column names of the KeyedTable.
     /// </summary>
-    Columns = 3,
+    Columns = 4,
     /// <summary>
     /// Clears all the state of the KeyedTable.
     /// </summary>
-    All = 3
+    All = 7
   }
 
   /// <summary>
@@ -441,7 +441,7 @@ namespace Renlerio.Core.Utility.Collections
     /// </param>
     public void Clear(KeyedTableClearBehavior behavior)
     {
-      if (behavior.HasFlag(KeyedTableClearBehavior.Keys)) { _columnNames.Clear(); }
+      if (behavior.HasFlag(KeyedTableClearBehavior.Columns)) { _columnNames.Clear(); }
       if (behavior.HasFlag(KeyedTableClearBehavior.Keys)) { _rowKeys.Clear(); }
       if (behavior.HasFlag(KeyedTableClearBehavior.Data)) { _values = null; }
     }

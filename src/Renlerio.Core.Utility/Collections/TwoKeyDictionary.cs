@@ -5,11 +5,11 @@ namespace Renlerio.Core.Utility.Collections
 {
   public class TwoKeyDictionary<V>
   {
-    private readonly Dictionary<UInt64, V> _dic;
+    private readonly Dictionary<(string, string), V> _dic;
 
     public TwoKeyDictionary()
     {
-      _dic = new Dictionary<UInt64, V>();
+      _dic = new Dictionary<(string, string), V>();
     }
 
     public void Add(string key1, string key2, V value)
@@ -37,9 +37,9 @@ namespace Renlerio.Core.Utility.Collections
       _dic.Clear();
     }
 
-    private UInt64 composeKey(string key1, string key2)
+    private (string, string) composeKey(string key1, string key2)
     {
-      return (UInt64)(UInt32)key1.GetHashCode() << 32 | (UInt32)key2.GetHashCode();
+      return (key1, key2);
     }
   }
 }

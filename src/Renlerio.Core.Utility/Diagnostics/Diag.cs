@@ -104,7 +104,7 @@ namespace Renlerio.Core.Utility.Diagnostics
             if (obj is Enum)
             {
                 // Type helper.
-                var type = typeof(T);
+                var type = obj.GetType();
 
                 // Enum type actually used for storing this value.
                 var underlyingType = Enum.GetUnderlyingType(type);
@@ -218,7 +218,7 @@ namespace Renlerio.Core.Utility.Diagnostics
                     int itemCtr = 0;
                     foreach (var item in objects)
                     {
-                        sb.AppendFormat("{0}{1,5}: {2}", itemLinePrefix, itemCtr++, ObjectInfo<T>(item, ObjectInfo<T>));
+                        sb.AppendFormat("{0}{1,5}: {2}", itemLinePrefix, itemCtr++, ObjectInfo<T>(item));
                         sb.AppendLine();
                     }
                 }
@@ -416,6 +416,7 @@ namespace Renlerio.Core.Utility.Diagnostics
 
         private static IEnumerable<(string PropName, string ValStr)> propNvps(object obj)
             => obj.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
+                .Where(p => p.GetIndexParameters().Length == 0)
                 .Select(p => (p.Name, valStr(p.GetValue(obj))));
 
         private static string valStr(object obj)

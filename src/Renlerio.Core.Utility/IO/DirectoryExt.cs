@@ -84,7 +84,7 @@ namespace Renlerio.Core.Utility.IO
 
       try
       {
-        findHandle = NativeMethods.FindFirstFile(@"\\?\" + Path.Combine(directoryName, "*"), out findData);
+        findHandle = NativeMethods.FindFirstFile(@"\\?\" + Path.Combine(Path.GetFullPath(directoryName), "*"), out findData);
         if (INVALID_HANDLE_VALUE == findHandle)
         {
           return false;

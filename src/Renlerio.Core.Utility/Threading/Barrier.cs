@@ -27,7 +27,7 @@ namespace Renlerio.Core.Utility.Threading
         {
             try
             {
-                CountdownLatch latch = new CountdownLatch(threadCount);
+                using CountdownLatch latch = new CountdownLatch(threadCount);
                 Barrier barrier = new Barrier(threadCount);
 
                 TaskWorker worker = new TaskWorker(latch, barrier, callbacks);
@@ -39,6 +39,8 @@ namespace Renlerio.Core.Utility.Threading
                 }
 
                 latch.Wait();
+                if (!latch.Successful)
+                    throw new InvalidOperationException(latch.FailureMessage);
             }
             catch (Exception)
             {
@@ -88,14 +90,17 @@ namespace Renlerio.Core.Utility.Threading
             public void Execute()
             {
                 _threadIndex = Interlocked.Increment(ref _threadIndexCounter);
+                string failMessage = null;
 
                 foreach (ExecuteParallelCallback c in _callbacks)
                 {
-                    c(_threadIndex);
+                    try { c(_threadIndex); }
+                    catch (Exception e) { failMessage ??= e.Message; }
                     _barrier.Wait();
                 }
 
-                _latch.SignalSuccess();
+                if (failMessage == null) _latch.SignalSuccess();
+                else _latch.SignalFailure(failMessage);
             }
         }
 

@@ -7,6 +7,7 @@ namespace Renlerio.Core.Utility.Threading
     {
         string _failMessage;
         int _remainingThreads;
+        readonly int _threadCount;
         bool _overallSuccess = true;
         readonly ManualResetEvent _event = new ManualResetEvent(false);
         readonly object _syncObj = new object();
@@ -14,6 +15,7 @@ namespace Renlerio.Core.Utility.Threading
         public CountdownLatch(int threadCount)
         {
             _remainingThreads = threadCount;
+            _threadCount = threadCount;
         }
 
         void signalImpl()
@@ -31,6 +33,8 @@ namespace Renlerio.Core.Utility.Threading
 
                 _overallSuccess = true;
                 _failMessage = null;
+                _remainingThreads = _threadCount;
+                _event.Reset();
             }
         }
 

@@ -113,6 +113,7 @@ namespace Renlerio.Core.Utility.Xml
         {
             if (node == null) return null;
 
+            node = node.CloneNode(true);
             XmlNode child = node.FirstChild;
 
             if (child is XmlDeclaration)
@@ -409,7 +410,7 @@ namespace Renlerio.Core.Utility.Xml
         public static string GetNodeValue(this XPathNavigator nav, string xPath, string defaultValue)
         {
             XPathNodeIterator Iterator = nav.Select(xPath);
-            return Iterator.MoveNext() ? Iterator.Current.Value : defaultValue;
+            return Iterator.MoveNext() && Iterator.Current.Value.Length > 0 ? Iterator.Current.Value : defaultValue;
         }
         /// <summary>
         /// Returns the contents of an element node located
@@ -431,7 +432,7 @@ namespace Renlerio.Core.Utility.Xml
         public static int GetNodeValue(this XPathNavigator nav, string xPath, int defaultValue)
         {
             XPathNodeIterator Iterator = nav.Select(xPath);
-            return Iterator.MoveNext() ? int.Parse(Iterator.Current.Value) : defaultValue;
+            return Iterator.MoveNext() && Iterator.Current.Value.Length > 0 ? int.Parse(Iterator.Current.Value) : defaultValue;
         }
         /// <summary>
         /// Returns the contents of an element node located
@@ -453,7 +454,7 @@ namespace Renlerio.Core.Utility.Xml
         public static float GetNodeValue(this XPathNavigator nav, string xPath, float defaultValue)
         {
             XPathNodeIterator Iterator = nav.Select(xPath);
-            return Iterator.MoveNext() ? float.Parse(Iterator.Current.Value) : defaultValue;
+            return Iterator.MoveNext() && Iterator.Current.Value.Length > 0 ? float.Parse(Iterator.Current.Value) : defaultValue;
         }
         /// <summary>
         /// Returns the contents of an element node located
@@ -475,7 +476,7 @@ namespace Renlerio.Core.Utility.Xml
         public static bool GetNodeValue(this XPathNavigator nav, string xPath, bool defaultValue)
         {
             XPathNodeIterator Iterator = nav.Select(xPath);
-            return Iterator.MoveNext() ? bool.Parse(Iterator.Current.Value) : defaultValue;
+            return Iterator.MoveNext() && Iterator.Current.Value.Length > 0 ? bool.Parse(Iterator.Current.Value) : defaultValue;
         }
         /// <summary>
         /// Returns the contents of an element node located
@@ -497,7 +498,7 @@ namespace Renlerio.Core.Utility.Xml
         public static Guid GetNodeValue(this XPathNavigator nav, string xPath, Guid defaultValue)
         {
             XPathNodeIterator Iterator = nav.Select(xPath);
-            return (Iterator.MoveNext()) ? new Guid(Iterator.Current.Value) : defaultValue;
+            return Iterator.MoveNext() && Iterator.Current.Value.Length > 0 ? new Guid(Iterator.Current.Value) : defaultValue;
         }
         /// <summary>
         /// Returns the contents of an element node located
@@ -520,7 +521,7 @@ namespace Renlerio.Core.Utility.Xml
         public static decimal GetNodeValue(this XPathNavigator nav, string xPath, decimal defaultValue, IFormatProvider provider)
         {
             XPathNodeIterator Iterator = nav.Select(xPath);
-            return Iterator.MoveNext() ? decimal.Parse(Iterator.Current.Value, provider) : defaultValue;
+            return Iterator.MoveNext() && Iterator.Current.Value.Length > 0 ? decimal.Parse(Iterator.Current.Value, provider) : defaultValue;
         }
 
       

@@ -34,7 +34,7 @@ namespace Renlerio.Core.Utility.Xml
         }
         public static XmlNode GetNode(this XmlNode parentNode, string nodeName, string valueIfMissing)
         {
-            XmlNode output = parentNode.SelectSingleNode(String.Format("//{0}/{1}", parentNode.LocalName, nodeName));
+            XmlNode output = parentNode.SelectSingleNode(nodeName);
             return output ?? AppendSimpleNode(parentNode, nodeName, valueIfMissing);
         }
 
@@ -153,7 +153,7 @@ namespace Renlerio.Core.Utility.Xml
         /// <returns></returns>
         public static string GetEncoding(XmlDocument doc)
         {
-            return ((doc.FirstChild.NodeType == XmlNodeType.XmlDeclaration && !string.IsNullOrEmpty(((XmlDeclaration)doc.FirstChild).Encoding))) ?
+            return ((doc.FirstChild?.NodeType == XmlNodeType.XmlDeclaration && !string.IsNullOrEmpty(((XmlDeclaration)doc.FirstChild).Encoding))) ?
                 ((XmlDeclaration)doc.FirstChild).Encoding : "UTF-8";
         }
 
