@@ -64,8 +64,8 @@ namespace Renlerio.Core.Utility.Tests
             Assert.Equal(writer.ToString(), writer.ToString());
             Assert.Throws<ArgumentException>(() => new JsonWriter().WriteProperty("", 1));
 
-            var culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            var previous = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
             try
             {
                 var german = new JsonWriter();
@@ -74,7 +74,7 @@ namespace Renlerio.Core.Utility.Tests
             }
             finally
             {
-                CultureInfo.CurrentCulture = culture;
+                CultureInfo.CurrentCulture = previous;
             }
         }
     }
