@@ -11,10 +11,10 @@ namespace Renlerio.Core.Utility
 		public const string DefaultDelimiter = ",";
 
 		public DelimitedString() : 
-			this(NullEmptyTreatment.IncludeDelimiter, DefaultDelimiter) { }
+			this(DefaultNullEmptyTreatment, DefaultDelimiter) { }
 
 		public DelimitedString(string delimiter) : 
-			this(NullEmptyTreatment.IncludeDelimiter, delimiter) { }
+			this(DefaultNullEmptyTreatment, delimiter) { }
 
 		private readonly List<string> _list = new List<string>();
 

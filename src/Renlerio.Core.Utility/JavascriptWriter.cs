@@ -46,7 +46,7 @@ namespace Renlerio.Core.Utility {
             this._sb.Append(variableName);
             this._sb.Append("=");
             this.WriteArray(values);   // writes quoted strings
-            this._sb.Append(';');
+            this._sb.Append(EndOfLineChar);
             this._sb.Append(EOL);
         }
 
@@ -71,7 +71,7 @@ namespace Renlerio.Core.Utility {
             this._sb.Append(variableName);
             this._sb.Append("=");
             this.WriteArrayRaw(values);
-            this._sb.Append(';');
+            this._sb.Append(EndOfLineChar);
             this._sb.Append(EOL);
         }
 
@@ -114,7 +114,7 @@ namespace Renlerio.Core.Utility {
             this._sb.Append(variableName);
             this._sb.Append("=");
             this.WriteMultiDimensionalArray(values); // array of strings
-            this._sb.Append(';');
+            this._sb.Append(EndOfLineChar);
             this._sb.Append(EOL);
         }
 
@@ -165,7 +165,7 @@ namespace Renlerio.Core.Utility {
             this._sb.Append(variableName);
             this._sb.Append("=");
             this.WriteComplexArray(values);
-            this._sb.Append(';');
+            this._sb.Append(EndOfLineChar);
             this._sb.Append(EOL);
         }
 
@@ -476,7 +476,7 @@ namespace Renlerio.Core.Utility {
         #endregion
 
         public void WriteEndOfLine() {
-            this._sb.Append(';');
+            this._sb.Append(EndOfLineChar);
         }
 
         public override string ToString() {

@@ -33,9 +33,9 @@ namespace Renlerio.Core.Utility
         }
 
         static readonly DateTimeFormatInfo[] _predefDateTimeFormats = {
-                                                              new DateTimeFormatInfo("DateTime", true, true),
-                                                              new DateTimeFormatInfo("DateOnly", true, false),
-                                                              new DateTimeFormatInfo("TimeOnly", false, true),      // N.B. M/d/yy HH:mm style does not work here
+                                                              new DateTimeFormatInfo(FormatDateTime, true, true),
+                                                              new DateTimeFormatInfo(FormatDateOnly, true, false),
+                                                              new DateTimeFormatInfo(FormatTimeOnly, false, true),      // N.B. M/d/yy HH:mm style does not work here
                                                               new DateTimeFormatInfo("M/d/yy h:mm", true, true),
                                                               new DateTimeFormatInfo("M/d/yy", true, false),
                                                               new DateTimeFormatInfo("d-MM-yyyy", true, false),
