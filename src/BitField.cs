@@ -249,7 +249,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public bool IsAnySet(byte bits) {
-            return (Value & (long)bits) > 0L;
+            return (Value & bits) > 0L;
         }
 
         public bool IsAnySet(short bits) {
@@ -257,7 +257,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public bool IsAnySet(ushort bits) {
-            return (Value & (long)bits) > 0L;
+            return (Value & bits) > 0L;
         }
 
         public bool IsAnySet(int bits) {
@@ -265,7 +265,7 @@ namespace Renlerio.Core.Utility {
         }
 
         public bool IsAnySet(uint bits) {
-            return (Value & (long)bits) > 0L;
+            return (Value & bits) > 0L;
         }
 
         public bool IsAnySet(long bits) {
@@ -273,8 +273,8 @@ namespace Renlerio.Core.Utility {
         }
 
         public bool IsOneSet(Bit bits, out Bit result) {
-            result = (Bit)(long)BitOp.ScanForOnlySetBit((ulong)Value, (ulong)(long)bits, 0);
-            return (ulong)(long)result != 0ul;
+            result = (Bit)BitOp.ScanForOnlySetBit((ulong)Value, (ulong)bits, 0);
+            return result != Bit.None;
         }
 
         public bool IsOneSet(byte bits, out byte result) {

@@ -556,7 +556,7 @@ namespace Renlerio.Core.Utility
 			if ((input & bitMask) == 0)
 				return 0;
 
-			var mask = (ulong)0;
+			ulong mask = 0;
 			byte index = 0;
 
 			while (index < (bitCount == 0 ? 64 : bitCount))
@@ -568,7 +568,7 @@ namespace Renlerio.Core.Utility
 						if (mask != 0)
 							return 0;
 
-						mask = (ulong)1 << index;
+						mask = 1UL << index;
 					}
 				}
 

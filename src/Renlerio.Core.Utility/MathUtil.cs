@@ -70,7 +70,7 @@ namespace Renlerio.Core.Utility
         {
             var whole = Decimal.Truncate(num);
             var frac = num % Decimal.One;
-            return (whole, frac, Decimal.Equals(frac, System.Decimal.Zero));
+            return (whole, frac, Decimal.Equals(frac, Decimal.Zero));
         }
     }
 }

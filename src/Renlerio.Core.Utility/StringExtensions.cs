@@ -28,7 +28,7 @@ namespace Renlerio.Core.Utility
 
         public int Depth { get; }
 
-        public override string ToString() => string.Format("Depth: {0}, Match: {1}, Text: {2}", (object)this.Depth, (object)this.IsMatch, (object)this.Text);
+        public override string ToString() => string.Format("Depth: {0}, Match: {1}, Text: {2}", this.Depth, this.IsMatch, this.Text);
     }
 
 
