@@ -742,8 +742,8 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsSet([Pure] this ref int value, BitField.Bit bits)
 		{
-			var bb = (int)bits;
-			return (value & bb) == bb;
+			var mask = (int)bits;
+			return (value & mask) == mask;
 		}
 
 		public static bool IsSet([Pure] this ref int value, byte bits)
@@ -768,8 +768,8 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsSet([Pure] this ref long value, BitField.Bit bits)
 		{
-			var bb = (long)bits;
-			return (value & bb) == bb;
+			var mask = (long)bits;
+			return (value & mask) == mask;
 		}
 
 		public static bool IsSet([Pure] this ref long value, byte bits)
@@ -804,8 +804,8 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsSet([Pure] this ref uint value, BitField.Bit bits)
 		{
-			var bb = (uint)bits;
-			return (value & bb) == bb;
+			var mask = (uint)bits;
+			return (value & mask) == mask;
 		}
 
 		public static bool IsSet([Pure] this ref uint value, byte bits)
@@ -815,8 +815,8 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsSet([Pure] this ref uint value, short bits)
 		{
-			var bb = (ushort)bits;
-			return (value & bb) == bb;
+			var mask = (ushort)bits;
+			return (value & mask) == mask;
 		}
 
 		public static bool IsSet([Pure] this ref uint value, ushort bits)
@@ -826,8 +826,8 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsSet([Pure] this ref uint value, int bits)
 		{
-			var bb = (uint)bits;
-			return (value & bb) == bb;
+			var mask = (uint)bits;
+			return (value & mask) == mask;
 		}
 
 		public static bool IsSet([Pure] this ref uint value, uint bits)
@@ -837,8 +837,8 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsSet([Pure] this ref ulong value, BitField.Bit bits)
 		{
-			var bb = (ulong)bits;
-			return (value & bb) == bb;
+			var mask = (ulong)bits;
+			return (value & mask) == mask;
 		}
 
 		public static bool IsSet([Pure] this ref ulong value, byte bits)
@@ -848,8 +848,8 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsSet([Pure] this ref ulong value, short bits)
 		{
-			var bb = (ushort)bits;
-			return (value & bb) == bb;
+			var mask = (ushort)bits;
+			return (value & mask) == mask;
 		}
 
 		public static bool IsSet([Pure] this ref ulong value, ushort bits)
@@ -859,8 +859,8 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsSet([Pure] this ref ulong value, int bits)
 		{
-			var bb = (uint)bits;
-			return (value & bb) == bb;
+			var mask = (uint)bits;
+			return (value & mask) == mask;
 		}
 
 		public static bool IsSet([Pure] this ref ulong value, uint bits)
@@ -870,8 +870,8 @@ namespace Renlerio.Core.Utility
 
 		public static bool IsSet([Pure] this ref ulong value, long bits)
 		{
-			var bb = (ulong)bits;
-			return (value & bb) == bb;
+			var mask = (ulong)bits;
+			return (value & mask) == mask;
 		}
 
 		public static bool IsSet([Pure] this ref ulong value, ulong bits)
