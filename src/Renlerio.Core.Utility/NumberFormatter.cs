@@ -257,8 +257,7 @@ $
             }
             while (!tooBig && !terminate);
 
-            var lastValue = new FractionValue(H[i - 1], K[i - 1], reduce);
-            return lastValue;
+            return new FractionValue(H[i - 1], K[i - 1], reduce);
         }
 
         private static FractionValue decomposeByDenominator(double inputNumber, int denominator, bool reduce)

@@ -37,13 +37,11 @@ namespace Renlerio.Core.Utility
 
         public NumericRange<T> Copy()
         {
-            var copy = new NumericRange<T>
+            return new NumericRange<T>
             {
                 _min = _min.Copy(),
                 _max = _max.Copy()
             };
-
-            return copy;
         }
 
         public Constraint<T> GetMinConstraint()

@@ -587,9 +587,7 @@ namespace Renlerio.Core.Utility
                 else if (chr == suffix && tokenStack.Count > 0)
                 {
                     int prefixIdx = tokenStack.Pop() + 1;
-                    int currIdx = srcIdx;
-
-                    var matchStr = source.Substring(prefixIdx, currIdx - prefixIdx);
+                    var matchStr = source.Substring(prefixIdx, srcIdx - prefixIdx);
                     if (!string.IsNullOrEmpty(matchStr) || !removeEmptyEntries)
                     {
                         matches.Add(new SplitGroupMatch(matchStr, true, tokenStack.Count));
